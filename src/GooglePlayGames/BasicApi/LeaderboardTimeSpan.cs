@@ -1,0 +1,23 @@
+namespace GooglePlayGames.BasicApi
+{
+    /// <summary>
+    /// The time span to query scores for.
+    /// </summary>
+    public enum LeaderboardTimeSpan
+    {
+        /// <summary>
+        /// Daily based scores.
+        /// </summary>
+        Daily = 1,
+
+        /// <summary>
+        /// Weekly based scores.
+        /// </summary>
+        Weekly = 2,
+
+        /// <summary>
+        /// All the many scores.
+        /// </summary>
+        AllTime = 3,
+    }
+}
