@@ -45,10 +45,9 @@ namespace ObtaRex.Scripts
             }
             else
             {
-                // Both ends are the same rotation, so this snaps straight to RotationCurrent with
-                // no easing.
+                // Eases from the camera's rotation toward the spinning RotationCurrent.
                 this.Camera.transform.rotation = Quaternion.Slerp(
-                    this.RotationCurrent,
+                    this.Camera.transform.rotation,
                     this.RotationCurrent,
                     this.RotationSpeed * Time.deltaTime);
             }

@@ -91,8 +91,7 @@ namespace ObtaRex.Scripts
         }
 
         /// <summary>
-        /// Does nothing when already signed in, so the callback runs only after a real sign-in
-        /// attempt.
+        /// When already signed in, the callback runs right away.
         /// </summary>
         public virtual void Authenticate(Action callback)
         {
@@ -121,6 +120,10 @@ namespace ObtaRex.Scripts
                         }
                     });
                 });
+            }
+            else if (callback != null)
+            {
+                callback();
             }
         }
 

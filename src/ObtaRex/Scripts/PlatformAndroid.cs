@@ -66,7 +66,7 @@ namespace ObtaRex.Scripts
         }
 
         /// <summary>
-        /// Unlike the base class, the callback also runs right away when already signed in.
+        /// As in the base class, the callback also runs right away when already signed in.
         /// </summary>
         public override void Authenticate(Action callback)
         {

@@ -121,6 +121,7 @@ namespace ObtaRex.Scripts
 
             Remain.Clear();
             PerfectTile.Clear();
+            Coin.Clear();
             Combo.Hide();
             AudioNewGame.Play();
             IsRunning = true;

@@ -42,12 +42,12 @@ namespace ObtaRex.Scripts
             {
                 if (Platform.Current.Scores != null)
                 {
-                    // Assumes Scores is ordered highest first. The rank counts entries at or above
-                    // the score, plus one, so ties rank below. Example: 50, 40, 30 with score 40
-                    // gives rank 3.
+                    // Assumes Scores is ordered highest first. The rank counts entries above the
+                    // score, plus one, so ties share the rank. Example: 50, 40, 30 with score 40
+                    // gives rank 2.
                     foreach (IScore userScore in Platform.Current.Scores)
                     {
-                        if (score > userScore.value)
+                        if (score >= userScore.value)
                             break;
 
                         rank++;
