@@ -131,7 +131,7 @@ namespace ObtaRex.Example
                 gameObject.AddComponent<RectTransform>();
             }
             gameObject.transform.SetParent(parent?.transform, false);
-            return typeof(T) == typeof(Transform) ? gameObject.transform as T : gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
+            return gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
         }
 
         private static T Panel<T>(string name, UI.Panel panel, UI ui) where T : UIPanel, new()
