@@ -162,8 +162,8 @@ namespace ObtaRex.Tests
             PlayToMiss();
             Run("UIGameOver.ShowAchievements", "UIGameOver.Home", "UIMain.ShowAchievements");
 
-            var shown = this.Output.ToString().Split(Environment.NewLine).Where(x => x.StartsWith("achievements: ")).ToList();
-            Assert.Equal(2, shown.Count);
+            var shown = this.AchievementScreens();
+            Assert.Equal(2, shown.Length);
             Assert.All(shown, x => Assert.Contains("ACHIEVEMENT_COMBO2_ID_PLACEHOLDER", x));
             Assert.All(shown, x => Assert.DoesNotContain("ACHIEVEMENT_COMBO5_ID_PLACEHOLDER", x));
         }

@@ -136,7 +136,7 @@ namespace ObtaRex.Tests
                 }
             }
 
-            var shown = this.Output.ToString().Split(Environment.NewLine).Where(x => x.StartsWith("achievements: ")).ToList();
+            var shown = this.AchievementScreens();
             Assert.Contains("COMBO2_", shown[0]);
             Assert.DoesNotContain("COMBO5_", shown[0]);
             Assert.DoesNotContain("SCORE20_", shown[0]);
@@ -166,7 +166,7 @@ namespace ObtaRex.Tests
             Assert.Equal(5, platform.Rank);
 
             platform.ShowAchievements();
-            var shown = this.Output.ToString().Split(Environment.NewLine).Last(x => x.StartsWith("achievements: "));
+            var shown = this.AchievementScreens().Last();
             Assert.All(new[] { "RANK1000_", "RANK100_", "RANK10_" }, x => Assert.Contains(x, shown));
             Assert.DoesNotContain("RANK1_", shown);
         }

@@ -58,6 +58,11 @@ namespace ObtaRex.Tests
 
         protected static string Panels => Game.Print().Split(Environment.NewLine)[0];
 
+        /// <summary>
+        /// The achievement screens written so far, in order.
+        /// </summary>
+        protected string[] AchievementScreens() => this.Output.ToString().Split(Environment.NewLine).Where(x => x.StartsWith("achievements: ")).ToArray();
+
         protected static void SignIn()
         {
             Run("UIOverlay.SocialSignIn", "wait 0.1");
