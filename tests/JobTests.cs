@@ -53,7 +53,11 @@ namespace ObtaRex.Tests
         [Fact]
         public void PerfectDropsChainFlashSendCoinsAndPowerUp()
         {
-            Run("UIMain.Play", "UIGame.SetNextTile", "UIGame.SetNextTile");
+            Run("UIMain.Play");
+            UIGame.Current.CoinParent.position = new Vector3(100, 50, 0);
+            UIGame.Current.SetNextTile();
+            Assert.True(Find<Coin>().Single().transform.position == Find<PerfectTile>().Single().transform.position);
+            Run("UIGame.SetNextTile");
 
             Assert.Empty(Find<Remain>());
             Assert.Equal(2, Stack.Current.ComboChain);
@@ -65,6 +69,11 @@ namespace ObtaRex.Tests
             Assert.Equal(.2f, Stack.Current.Power, 2);
             Assert.True(Tile(1).localScale == Stack.Current.MaxSize);
             Assert.Contains("sound: AudioCounterPerfect", this.Output.ToString());
+
+            // A new scene while the coins fly: a level there starts all the same.
+            Game.Build(false);
+            Run("UIMain.Play");
+            Assert.True(Stack.Current.IsRunning);
         }
 
         [Fact]

@@ -24,9 +24,11 @@ namespace UnityEngine
 
         /// <summary>
         /// A new, empty scene, as when the game is launched: time scale 1 and the screen upright.
+        /// The objects of the scene before are destroyed.
         /// </summary>
         public static void Load()
         {
+            Objects.Where(x => x.transform.Parent == null).ToList().ForEach(Forget);
             Objects.Clear();
             Destroyed.Clear();
             Answers.Clear();
@@ -153,10 +155,16 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// A destroyed object leaves the scene: OnDestroy on its awoken behaviours, then its
+        /// transform can no longer be reached from them.
+        /// </summary>
         private static void Forget(GameObject target)
         {
             Objects.Remove(target);
+            target.Components.OfType<Behaviour>().Where(x => x.Awoken).ToList().ForEach(x => Send(x, "OnDestroy"));
             target.transform.Children.ForEach(x => Forget(x.gameObject));
+            target.IsDestroyed = true;
         }
 
         private static void Send(Behaviour behaviour, string message)

@@ -43,6 +43,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         internal readonly List<Component> Components = new List<Component>();
+        internal bool IsDestroyed;
 
         public GameObject(string name)
         {
@@ -129,7 +130,10 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
 
-        public Transform transform => this.gameObject.transform;
+        /// <summary>
+        /// As in Unity, a destroyed object's transform can no longer be reached.
+        /// </summary>
+        public Transform transform => this.gameObject.IsDestroyed ? throw new InvalidOperationException($"The object of type '{this.GetType().Name}' has been destroyed but you are still trying to access it.") : this.gameObject.transform;
 
         public T GetComponent<T>()
         {

@@ -54,13 +54,16 @@ namespace ObtaRex.Scripts
             }
         }
 
+        public void OnDestroy()
+        {
+            List.Remove(this);
+        }
+
         public static Coin Create(Transform parent, GameObject prefab, GameObject origin, GameObject destiny)
         {
             var coin = Instantiate(prefab).GetComponent<Coin>();
-            coin.transform.position = origin.transform.position;
-            // worldPositionStays is false, so the origin's world position is read as a local
-            // position under the new parent.
             coin.transform.SetParent(parent, false);
+            coin.transform.position = origin.transform.position;
             coin.Destiny = destiny;
             return coin;
         }

@@ -62,6 +62,11 @@ namespace ObtaRex.Scripts
             }
         }
 
+        public void OnDestroy()
+        {
+            List.Remove(this);
+        }
+
         public static PerfectTile Create(GameObject prefab, Vector3 position, Vector3 scale)
         {
             var controller = Instantiate(prefab).GetComponent<PerfectTile>();

@@ -32,6 +32,11 @@ namespace ObtaRex.Scripts
             }
         }
 
+        public void OnDestroy()
+        {
+            List.Remove(this);
+        }
+
         public static void Clear()
         {
             foreach (var controller in List)
