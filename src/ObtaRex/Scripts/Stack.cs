@@ -183,25 +183,25 @@ namespace ObtaRex.Scripts
 
             // X axis calculation
             var l = tileTop.transform.position.x - tileTop.transform.localScale.x / 2;
-            // l/r are the x edges and a/h the z edges. Example: top at x 1 with width 5 gives l
+            // l/r are the x edges and f/b the z edges. Example: top at x 1 with width 5 gives l
             // -1.5 and r 3.5. With the tile below at x 0, r2 is 2.5, so a remnant 1 wide centred
             // at x 3 is cut and r becomes 2.5.
             var r = tileTop.transform.position.x + tileTop.transform.localScale.x / 2;
 
-            var a = tileTop.transform.position.z - tileTop.transform.localScale.z / 2;
-            var h = tileTop.transform.position.z + tileTop.transform.localScale.z / 2;
+            var f = tileTop.transform.position.z - tileTop.transform.localScale.z / 2;
+            var b = tileTop.transform.position.z + tileTop.transform.localScale.z / 2;
 
             var l2 = tileSecondary.transform.position.x - tileSecondary.transform.localScale.x / 2;
             var r2 = tileSecondary.transform.position.x + tileSecondary.transform.localScale.x / 2;
 
-            var a2 = tileSecondary.transform.position.z - tileSecondary.transform.localScale.z / 2;
-            var h2 = tileSecondary.transform.position.z + tileSecondary.transform.localScale.z / 2;
+            var f2 = tileSecondary.transform.position.z - tileSecondary.transform.localScale.z / 2;
+            var b2 = tileSecondary.transform.position.z + tileSecondary.transform.localScale.z / 2;
 
             // Remnant response left
             if (l < l2)
             {
                 // Each overhanging side yields one remnant and moves the edge in to the edge
-                // below, leaving the overlap in l..r and a..h.
+                // below, leaving the overlap in l..r and f..b.
                 remainPositions.Add(new Vector3(((l + l2) / 2), tileTop.transform.position.y, tileTop.transform.position.z));
                 remainScales.Add(new Vector3(Mathf.Abs(l - l2), 1, tileTop.transform.localScale.z));
                 
@@ -218,25 +218,25 @@ namespace ObtaRex.Scripts
             }
 
             // Remnant response forward
-            if (a < a2)
+            if (f < f2)
             {
-                remainPositions.Add(new Vector3(tileTop.transform.position.x, tileTop.transform.position.y, (a + a2) / 2));
-                remainScales.Add(new Vector3(tileTop.transform.localScale.x, 1, Mathf.Abs(a - a2)));
+                remainPositions.Add(new Vector3(tileTop.transform.position.x, tileTop.transform.position.y, (f + f2) / 2));
+                remainScales.Add(new Vector3(tileTop.transform.localScale.x, 1, Mathf.Abs(f - f2)));
                 
-                a = a2;
+                f = f2;
             }
 
             // Remnant response backward
-            if (h > h2)
+            if (b > b2)
             {
-                remainPositions.Add(new Vector3(tileTop.transform.position.x, tileTop.transform.position.y, (h + h2) / 2));
-                remainScales.Add(new Vector3(tileTop.transform.localScale.x, 1, Mathf.Abs(h - h2)));
+                remainPositions.Add(new Vector3(tileTop.transform.position.x, tileTop.transform.position.y, (b + b2) / 2));
+                remainScales.Add(new Vector3(tileTop.transform.localScale.x, 1, Mathf.Abs(b - b2)));
                 
-                h = h2;
+                b = b2;
             }
 
             // Missed the tile below: game over
-            if (l > r2 || r < l2 || a > h2 || h < a2)
+            if (l > r2 || r < l2 || f > b2 || b < f2)
             {
                 // After the reorder, index 1 is the dropped tile. It is hidden and replaced by one
                 // remnant of its full size, and the per-side remnants are discarded. Edges that
@@ -272,8 +272,8 @@ namespace ObtaRex.Scripts
                     // Scene update
                     l = l2;
                     r = r2;
-                    a = a2;
-                    h = h2;
+                    f = f2;
+                    b = b2;
 
                     AudioCounterPerfect.Play();
 
@@ -335,12 +335,12 @@ namespace ObtaRex.Scripts
 
                 // Get the x and z mid
                 var x = (r + l) / 2;
-                var z = (h + a) / 2;
+                var z = (b + f) / 2;
 
                 // Update position and scale
                 tileTop.transform.position = new Vector3(x, tileTop.transform.position.y, z);
                 // Height is always 1; width and depth are the overlap.
-                tileTop.transform.localScale = new Vector3(Mathf.Abs(l - r), 1, Mathf.Abs(a - h));
+                tileTop.transform.localScale = new Vector3(Mathf.Abs(l - r), 1, Mathf.Abs(f - b));
                 
                 // Grow the blocks if combo
                 if (deltaX <= Tolerance && deltaZ <= Tolerance)
