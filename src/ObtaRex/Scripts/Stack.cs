@@ -296,8 +296,7 @@ namespace ObtaRex.Scripts
                         // is clamped to ChronoMax. UIGame starts slow motion on exact equality,
                         // which the clamp makes reachable. Chains 1 to 5 give 15; a sixth would
                         // give 21, stored as 20.
-                        var chronoFull = Chrono;
-                        chronoFull += ComboChain;
+                        var chronoFull = Chrono + ComboChain;
                         if (chronoFull > ChronoMax)
                         {
                             chronoFull = ChronoMax;
@@ -422,10 +421,10 @@ namespace ObtaRex.Scripts
             var g = 0f;
             var b = 0f;
 
-            var start = 0;
-            var end = 0;
-            Vector3 color1 = Vector3.one;
-            Vector3 color2 = Vector3.one;
+            int start;
+            int end;
+            Vector3 color1;
+            Vector3 color2;
 
             start = 0;
             end = 25;
@@ -478,7 +477,7 @@ namespace ObtaRex.Scripts
         /// </summary>
         void AddRemain(Vector3 position, Vector3 scale)
         {
-            var remain = Instantiate<Remain>(Remain);
+            var remain = Instantiate(Remain);
             remain.transform.position = position;
             remain.transform.localScale = scale;
             var material = remain.GetComponent<MeshRenderer>().material;
