@@ -405,9 +405,9 @@ namespace ObtaRex.Scripts
         /// <summary>
         /// Height is truncated toward zero before the band is chosen.
         /// </summary>
-        Color GetColor(float counter)
+        Color GetColor(float height)
         {
-            return GetColor((int)counter);
+            return GetColor((int)height);
         }
 
         /// <summary>
@@ -415,7 +415,7 @@ namespace ObtaRex.Scripts
         /// Color3, and 50 upward Color3 to Color4. Later bands overwrite earlier ones at shared
         /// bounds. Example: height 10 gives t .4, so green is 250 - 200 × .4 = 170, which is .67.
         /// </summary>
-        Color GetColor(int counter)
+        Color GetColor(int height)
         {
             var r = 0f;
             var g = 0f;
@@ -430,33 +430,33 @@ namespace ObtaRex.Scripts
             end = 25;
             color1 = Color1;
             color2 = Color2;
-            if (counter <= end)
+            if (height <= end)
             {
-                r = (color1.x + (color2.x - color1.x) * ((float)(counter - start) / (end - start))) / 255;
-                g = (color1.y + (color2.y - color1.y) * ((float)(counter - start) / (end - start))) / 255;
-                b = (color1.z + (color2.z - color1.z) * ((float)(counter - start) / (end - start))) / 255;
+                r = (color1.x + (color2.x - color1.x) * ((float)(height - start) / (end - start))) / 255;
+                g = (color1.y + (color2.y - color1.y) * ((float)(height - start) / (end - start))) / 255;
+                b = (color1.z + (color2.z - color1.z) * ((float)(height - start) / (end - start))) / 255;
             }
 
             start = 25;
             end = 50;
             color1 = Color2;
             color2 = Color3;
-            if (start <= counter && counter <= end)
+            if (start <= height && height <= end)
             {
-                r = (color1.x + (color2.x - color1.x) * ((float)(counter - start) / (end - start))) / 255;
-                g = (color1.y + (color2.y - color1.y) * ((float)(counter - start) / (end - start))) / 255;
-                b = (color1.z + (color2.z - color1.z) * ((float)(counter - start) / (end - start))) / 255;
+                r = (color1.x + (color2.x - color1.x) * ((float)(height - start) / (end - start))) / 255;
+                g = (color1.y + (color2.y - color1.y) * ((float)(height - start) / (end - start))) / 255;
+                b = (color1.z + (color2.z - color1.z) * ((float)(height - start) / (end - start))) / 255;
             }
 
             start = 50;
             end = 100;
             color1 = Color3;
             color2 = Color4;
-            if (start <= counter)
+            if (start <= height)
             {
-                r = (color1.x + (color2.x - color1.x) * ((float)(counter - start) / (end - start))) / 255;
-                g = (color1.y + (color2.y - color1.y) * ((float)(counter - start) / (end - start))) / 255;
-                b = (color1.z + (color2.z - color1.z) * ((float)(counter - start) / (end - start))) / 255;
+                r = (color1.x + (color2.x - color1.x) * ((float)(height - start) / (end - start))) / 255;
+                g = (color1.y + (color2.y - color1.y) * ((float)(height - start) / (end - start))) / 255;
+                b = (color1.z + (color2.z - color1.z) * ((float)(height - start) / (end - start))) / 255;
             }
 
             // Heights below 0 or above 100 extrapolate past the band ends, and clamping keeps
