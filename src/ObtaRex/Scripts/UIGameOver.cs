@@ -14,11 +14,6 @@ namespace ObtaRex.Scripts
 
         public AudioSource AudioGameOver;
 
-        public UIGameOver()
-        {
-
-        }
-
         public void OnEnable()
         {
             // Reported once each time the panel is shown.

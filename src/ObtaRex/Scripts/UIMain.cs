@@ -4,10 +4,6 @@ namespace ObtaRex.Scripts
 {
     public class UIMain : UIPanel
     {
-        public UIMain()
-        {
-        }
-
         public void Play()
         {
             UI.Current.IPanel = UI.Panel.Game;
