@@ -16,7 +16,7 @@ namespace GooglePlayGames.BasicApi
         Weekly = 2,
 
         /// <summary>
-        /// All the many scores.
+        /// All time based scores.
         /// </summary>
         AllTime = 3,
     }
