@@ -8,7 +8,7 @@ using Xunit;
 namespace ObtaRex.Tests
 {
     /// <summary>
-    /// The rules and branches the jobs rest on, with the tiles put where each case needs them.
+    /// The rules and branches that play rests on, with the tiles put where each case needs them.
     /// </summary>
     public class RuleTests : SceneTest
     {

@@ -10,9 +10,9 @@ using Xunit;
 namespace ObtaRex.Tests
 {
     /// <summary>
-    /// One test a job, played through the example's scene as a player would.
+    /// One test for each thing the game does, played as a player would in the example's scene.
     /// </summary>
-    public class JobTests : SceneTest
+    public class PlayTests : SceneTest
     {
         [Fact]
         public void StartShowsTheMainMenuWithAndroidRegistered()
@@ -89,7 +89,7 @@ namespace ObtaRex.Tests
 
             Run("wait 1");
             Assert.Equal(.5f, Time.timeScale);
-            Assert.Equal(Stack.Current.Chrono / 20 * 200 - 200, UIGame.Current.ChronoValue.rectTransform.offsetMax.x, 3);
+            Assert.Equal(Stack.Current.Chrono / Stack.Current.ChronoMax * 200 - 200, UIGame.Current.ChronoValue.rectTransform.offsetMax.x, 3);
             Assert.Equal(Stack.Current.Power * 200 - 200, UIGame.Current.PowerValue.rectTransform.offsetMax.x, 3);
 
             Run("wait 20");
